@@ -73,7 +73,7 @@ namespace ServicesDAO.Data
                 .HasColumnType("json")
                 .HasConversion(
                     v => JsonSerializer.Serialize(v, (JsonSerializerOptions)null),
-                    v => JsonSerializer.Deserialize<PermissionSet>(v, (JsonSerializerOptions)null));
+                    v => JsonSerializer.Deserialize<ServicesDAO.models.PermissionSet>(v, (JsonSerializerOptions)null));
 
             // Configuración de relación de uno a uno entre ProfilePermission y ProfilePermissionCrud
             modelBuilder.Entity<ProfilePermission>()

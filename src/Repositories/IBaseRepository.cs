@@ -22,22 +22,22 @@ namespace ServicesDAO.Repositories
         /// </summary>
         /// <param name="id">The ID of the entity to retrieve</param>
         /// <returns>The entity of type T if found, null otherwise</returns>
-        Task<T> GetById(object id, IEnumerable<string>? columns = null);
+        Task<T?> GetById(object id, IEnumerable<string>? columns = null);
 
         /// <summary>
         /// Creates a new entity
         /// </summary>
         /// <param name="data">Dictionary containing the data to insert</param>
-        /// <returns>Tuple containing success status, message, insertedId, and slug</returns>
-        Task<(bool Success, string Message, object? InsertedId, string? Slug)> Create(Dictionary<string, object> data);
+        /// <returns>Tuple containing success status, message, insertId, and error</returns>
+        Task<(bool Success, string Message, object? InsertId, string? Error)> Create(Dictionary<string, object> data);
 
         /// <summary>
         /// Updates an existing entity
         /// </summary>
         /// <param name="id">The ID of the entity to update</param>
         /// <param name="data">Dictionary containing the data to update</param>
-        /// <returns>Tuple containing success status, message, old and new slug values</returns>
-        Task<(bool Success, string Message, string? OldSlug, object? OldData, object? NewData, string? NewSlug)> Update(object id, Dictionary<string, object> data);
+        /// <returns>Tuple containing success status, message, type, before and after values, and error</returns>
+        Task<(bool Success, string Message, string Type, object? BeforeChangeValues, object? AfterChangeValues, string? Error)> Update(object id, Dictionary<string, object> data);
 
         /// <summary>
         /// Deletes an entity
@@ -57,7 +57,7 @@ namespace ServicesDAO.Repositories
         /// <param name="orderBy">Optional: Ordering clause, if null or empty will be ordered by the PKID column (multiple IDs are possible). Limited to 10</param>
         /// <param name="columns">Optional: define which columns will be returned, or when is null returns all columns. Request returns 400 Bad Request if requested columns are not available. Limited to 50</param>
         /// <returns>Tuple containing the list of entities and total count</returns>
-        Task<(IEnumerable<T> Data, int TotalCount)> Search(IEnumerable<FilterCondition>? and = null, IEnumerable<FilterCondition>? or = null, string? searchTerm = null, int page = 0, int pageSize = 0, IEnumerable<OrderByClause>? orderBy = null, IEnumerable<string>? columns = null);
+        Task<(IEnumerable<T> Data, int Total)> Search(IEnumerable<FilterCondition>? and = null, IEnumerable<FilterCondition>? or = null, string? searchTerm = null, int page = 0, int pageSize = 0, IEnumerable<OrderByClause>? orderBy = null, IEnumerable<string>? columns = null);
 
         /// <summary>
         /// Counts all entities, optionally filtered by conditions
@@ -71,16 +71,16 @@ namespace ServicesDAO.Repositories
         /// Creates multiple entities in a single transaction
         /// </summary>
         /// <param name="records">Collection of dictionaries containing data to insert for each record</param>
-        /// <returns>Tuple containing success status, message, list of inserted IDs, and slugs</returns>
-        Task<(bool Success, string Message, IEnumerable<object>? InsertedIds, string? Slugs)> BulkCreate(IEnumerable<Dictionary<string, object>> records);
+        /// <returns>Tuple containing success status, message, list of inserted IDs, and error</returns>
+        Task<(bool Success, string Message, IEnumerable<object> InsertIds, string? Error)> BulkCreate(IEnumerable<Dictionary<string, object>> records);
 
         /// <summary>
         /// Creates or updates an entity based on conflict detection (MySQL ON DUPLICATE KEY UPDATE)
         /// </summary>
         /// <param name="data">Dictionary containing the data to insert or update</param>
         /// <param name="conflictFields">Fields to check for conflicts (e.g., unique constraints)</param>
-        /// <returns>Tuple containing success status, message, insertedId (or null if updated), and slug</returns>
-        Task<(bool Success, string Message, string? Operation, object? InsertedId, string? Slug)> Upsert(Dictionary<string, object> data, IEnumerable<string> conflictFields);
+        /// <returns>Tuple containing success status, message, type, insertId (or null if updated), and error</returns>
+        Task<(bool Success, string Message, string Type, object? InsertId, string? Error)> Upsert(Dictionary<string, object> data, IEnumerable<string> conflictFields);
 
         /// <summary>
         /// Updates multiple entities matching specified filters with the provided data
@@ -89,7 +89,7 @@ namespace ServicesDAO.Repositories
         /// <param name="or">List of OR filter conditions to match records for update</param>
         /// <param name="data">Dictionary containing the data to update</param>
         /// <returns>Tuple containing success status, message, and number of affected rows</returns>
-        Task<(bool Success, string Message, int AffectedRows, string OldSlugs)> BulkUpdate(IEnumerable<FilterCondition>? and, IEnumerable<FilterCondition>? or, Dictionary<string, object> data);
+        Task<(bool Success, string Message, int RowsAffected, string? Error)> BulkUpdate(IEnumerable<FilterCondition>? and, IEnumerable<FilterCondition>? or, Dictionary<string, object> data);
 
         /// <summary>
         /// Deletes multiple entities matching specified filters
@@ -97,6 +97,6 @@ namespace ServicesDAO.Repositories
         /// <param name="and">List of AND filter conditions to match records for deletion</param>
         /// <param name="or">List of OR filter conditions to match records for deletion</param>
         /// <returns>Tuple containing success status, message, and number of affected rows</returns>
-        Task<(bool Success, string Message, int AffectedRows, string Slug)> BulkDelete(IEnumerable<FilterCondition>? and = null, IEnumerable<FilterCondition>? or = null);
+        Task<(bool Success, string Message, int RowsAffected, string? Error)> BulkDelete(IEnumerable<FilterCondition>? and = null, IEnumerable<FilterCondition>? or = null);
     }
 }

@@ -23,13 +23,13 @@ namespace ServicesDAO.Repositories
         Task<IEnumerable<Plan>> GetAllowedPlansAsync(int userId, int serviceId);
 
         // CRUD operations
-        Task<(IEnumerable<Profiles> profiles, int count)> GetPaginatedAsync(
+        Task<(IEnumerable<Profiles> Profiles, int TotalRecords)> GetPaginatedAsync(
             int pageSize, int currentPage, string? searchTerm, Dictionary<string, string>? whereFilters);
         Task<Profiles?> GetByIdAsync(int profileId);
         /// <summary>
-        /// Null signals that creation failed.
+        /// A failed creation is rolled back and its exception reaches the caller.
         /// </summary>
-        Task<Profiles?> CreateAsync(Profiles profile, PermissionSet permissionData);
+        Task<Profiles> CreateAsync(Profiles profile, PermissionSet permissionData);
         Task<bool> UpdateAsync(int profileId, Profiles updatedProfile, PermissionSet updatedPermissionData);
         Task<bool> DeleteAsync(int profileId);
 

@@ -1,0 +1,484 @@
+-- Esquema de la base de datos de servicios en la nube (MariaDB / MySQL).
+-- Tablas que mapea CloudServicesDbContext y procedimientos almacenados que llama server.ServicesDAO.
+
+CREATE TABLE logs (
+    id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    log_time datetime NULL,
+    log_level varchar(50) NULL,
+    message text NULL
+);
+
+CREATE TABLE backup_plans (
+    BackupPlansID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(255) NULL,
+    price decimal(18,2) NOT NULL,
+    resources text NULL,
+    model varchar(255) NULL,
+    active tinyint(1) NULL
+);
+
+CREATE TABLE backup_schedule (
+    BackupScheduleID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    contracted_services_id int NULL,
+    context_cron varchar(100) NULL,
+    velero_schedule_name varchar(255) NULL,
+    storage_location_name varchar(255) NULL,
+    bucket_name varchar(255) NULL,
+    secret_name varchar(255) NULL,
+    k8s_context varchar(255) NULL,
+    cluster_id int NULL,
+    velero_namespace varchar(255) NULL,
+    included_namespace varchar(255) NULL,
+    status_id int NULL,
+    paused tinyint(1) NULL,
+    paused_datetime datetime NULL,
+    last_backup_datetime datetime NULL,
+    error_log text NULL,
+    synced_at datetime NULL,
+    created_at datetime NOT NULL,
+    updated_at datetime NULL,
+    ttl int NULL,
+    supply tinyint(1) NULL,
+    backup_plan_id int NULL,
+    periodicity_id int NULL
+);
+
+CREATE TABLE backup_tracking (
+    BackupTrackingID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    backup_schedule_id int NULL,
+    velero_backup_name varchar(255) NULL,
+    backup_uid varchar(255) NULL,
+    k8s_context varchar(255) NULL,
+    velero_namespace varchar(255) NULL,
+    storage_location_name varchar(255) NULL,
+    phase varchar(50) NULL,
+    start_datetime datetime NULL,
+    completion_datetime datetime NULL,
+    expiration_datetime datetime NULL,
+    ttl_spec varchar(50) NULL,
+    total_items int NULL,
+    items_backed_up int NULL,
+    errors_count int NOT NULL,
+    warnings_count int NOT NULL,
+    error_log text NULL,
+    backup_size_bytes bigint NULL,
+    synced_at datetime NULL,
+    created_at datetime NOT NULL,
+    updated_at datetime NULL,
+    backup_specs text NULL,
+    backup_datetime datetime NOT NULL,
+    status_id int NOT NULL
+);
+
+CREATE TABLE backup_restore (
+    BackupRestoreID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    backup_tracking_id int NULL,
+    backup_schedule_id int NULL,
+    contracted_services_id int NULL,
+    requested_by_user_id int NULL,
+    velero_backup_name varchar(255) NULL,
+    restore_name_requested varchar(255) NULL,
+    velero_restore_name varchar(255) NULL,
+    restore_uid varchar(255) NULL,
+    k8s_context varchar(255) NULL,
+    velero_namespace varchar(255) NULL,
+    target_namespace varchar(255) NULL,
+    namespace_mapping text NULL,
+    restore_specs text NULL,
+    supply tinyint(1) NULL,
+    attempts int NOT NULL,
+    status_id int NULL,
+    phase varchar(50) NULL,
+    request_datetime datetime NOT NULL,
+    start_datetime datetime NULL,
+    completion_datetime datetime NULL,
+    total_items int NULL,
+    items_restored int NULL,
+    errors_count int NOT NULL,
+    warnings_count int NOT NULL,
+    error_log text NULL,
+    synced_at datetime NULL,
+    created_at datetime NOT NULL,
+    updated_at datetime NULL
+);
+
+CREATE TABLE backup_operations (
+    BackupOperationsID bigint NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    backup_schedule_id int NULL,
+    backup_restore_id int NULL,
+    operation varchar(100) NULL,
+    target_type varchar(100) NULL,
+    target_name varchar(255) NULL,
+    k8s_context varchar(255) NULL,
+    velero_namespace varchar(255) NULL,
+    payload text NULL,
+    supply tinyint(1) NULL,
+    status_id int NULL,
+    attempts int NOT NULL,
+    error_log text NULL,
+    requested_by_user_id int NULL,
+    request_datetime datetime NOT NULL,
+    applied_datetime datetime NULL
+);
+
+CREATE TABLE org_buckets (
+    idorg_buckets int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    idOrgVcdID int NOT NULL,
+    groupId varchar(255) NULL,
+    groupName varchar(255) NULL,
+    idregion int NULL
+);
+
+CREATE TABLE bucket_properties (
+    idbucket_properties int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    bucketName varchar(255) NULL,
+    secretKY varchar(255) NULL,
+    accessKY varchar(255) NULL,
+    idOrg_buckets int NOT NULL
+);
+
+CREATE TABLE region (
+    idregion int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    region varchar(100) NOT NULL
+);
+
+CREATE TABLE cluster (
+    idcluster int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    k8scontext varchar(255) NULL,
+    context varchar(255) NULL,
+    tipo_nube varchar(100) NULL,
+    idregion int NOT NULL,
+    dns_zone varchar(255) NULL,
+    dns_resolver_ip varchar(45) NULL,
+    CONSTRAINT fk_cluster_region FOREIGN KEY (idregion) REFERENCES region (idregion) ON DELETE CASCADE
+);
+
+CREATE TABLE consumption_history (
+    ConsumptionHistoryID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    start_date datetime NOT NULL,
+    end_date datetime NULL,
+    requests_queue_id bigint NULL,
+    pod_identificator varchar(255) NULL
+);
+
+CREATE TABLE contracted_services (
+    ContractedServicesID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    user_id int NULL,
+    backup_schedule_id int NULL,
+    plan_id int NULL,
+    firewall_id int NULL,
+    vdc_vcd_id int NULL
+);
+
+CREATE TABLE container_images (
+    id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(255) NULL,
+    repository_url varchar(512) NULL,
+    chart_path varchar(512) NULL,
+    available_versions text NULL,
+    chart_version varchar(50) NULL,
+    helm_options text NULL,
+    is_custom_manifest tinyint(1) NULL,
+    yml_file text NULL,
+    `default` tinyint(1) NULL,
+    services_id int NULL,
+    active tinyint(1) NULL
+);
+
+CREATE TABLE exp_category (
+    idexp_category int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    exposition_category_name varchar(255) NULL
+);
+
+CREATE TABLE exp_type_catalog (
+    idexp_type_catalog int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    type_catalog_name varchar(255) NULL
+);
+
+CREATE TABLE exp_type_value (
+    idexp_type_value int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    idrequestqueue bigint NULL,
+    idexp_type_catalog int NULL,
+    idexp_category int NULL,
+    value text NULL,
+    identificator varchar(255) NULL
+);
+
+CREATE TABLE firewall (
+    FirewallID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    IPs text NULL,
+    is_segment tinyint(1) NULL,
+    supply tinyint(1) NULL
+);
+
+CREATE TABLE licenses (
+    idlicenses int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(255) NULL,
+    specs text NULL,
+    contracted_services_id int NOT NULL
+);
+
+CREATE TABLE menu_component (
+    idmenu_component int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    component_name varchar(255) NULL,
+    path varchar(255) NULL,
+    description varchar(255) NULL,
+    icon varchar(255) NULL,
+    parent_id int NULL,
+    order_visible int NOT NULL DEFAULT 0,
+    visible tinyint(1) NULL,
+    active tinyint(1) NULL
+);
+
+CREATE TABLE models (
+    id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(255) NULL
+);
+
+CREATE TABLE org_vcd (
+    OrgVcdID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(100) NOT NULL,
+    host varchar(255) NOT NULL,
+    api_version varchar(16) NOT NULL
+);
+
+CREATE TABLE user_vcd (
+    UserVcdID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    username varchar(100) NOT NULL,
+    email varchar(255) NOT NULL,
+    org_id int NOT NULL,
+    active tinyint(1) NULL,
+    public_id int NULL,
+    password varchar(32) NOT NULL DEFAULT '',
+    CONSTRAINT fk_user_vcd_org FOREIGN KEY (org_id) REFERENCES org_vcd (OrgVcdID) ON DELETE CASCADE
+);
+
+CREATE TABLE parameters (
+    idParameters int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    parameter varchar(255) NULL,
+    description varchar(255) NULL,
+    value text NULL,
+    active tinyint(1) NULL
+);
+
+CREATE TABLE periodicity (
+    id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(100) NULL,
+    time varchar(50) NULL,
+    date_element varchar(50) NULL,
+    interval_date int NULL
+);
+
+CREATE TABLE plans (
+    PlanID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(255) NULL,
+    description text NULL,
+    price_factor decimal(18,4) NULL,
+    resources text NULL,
+    model varchar(255) NULL,
+    service_id int NULL,
+    version varchar(50) NULL,
+    active tinyint(1) NOT NULL
+);
+
+CREATE TABLE plans_UpdateHistory (
+    Id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    Version varchar(50) NOT NULL,
+    UpdateTimestamp datetime NOT NULL,
+    FileDate varchar(50) NULL,
+    Status varchar(50) NOT NULL,
+    Details text NULL
+);
+
+CREATE TABLE plans_historical (
+    HistoricalID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    PlanID int NOT NULL,
+    name varchar(255) NULL,
+    description text NULL,
+    price_factor decimal(18,4) NULL,
+    resources text NULL,
+    model varchar(255) NULL,
+    service_id int NULL,
+    version varchar(50) NULL,
+    active tinyint(1) NULL,
+    BackupTimestamp datetime NOT NULL,
+    UpdatedByVersion varchar(50) NOT NULL
+);
+
+CREATE TABLE price_resources (
+    id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    resource varchar(255) NULL,
+    price decimal(18,4) NOT NULL
+);
+
+CREATE TABLE product_type (
+    id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    product_name varchar(50) NOT NULL,
+    product_dsc varchar(255) NULL,
+    is_available tinyint(1) NOT NULL,
+    steps varchar(100) NOT NULL,
+    identification_key varchar(45) NULL
+);
+
+CREATE TABLE profiles (
+    profile_id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(255) NOT NULL,
+    identifier varchar(255) NOT NULL,
+    is_active tinyint(1) NOT NULL
+);
+
+CREATE TABLE profile_permissions (
+    permission_id int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    profile_id int NOT NULL,
+    permission_data json NOT NULL,
+    last_modified datetime NOT NULL,
+    CONSTRAINT fk_profile_permissions_profile FOREIGN KEY (profile_id) REFERENCES profiles (profile_id) ON DELETE CASCADE
+);
+
+CREATE TABLE users_profiles (
+    user_id int NOT NULL,
+    profile_id int NOT NULL,
+    PRIMARY KEY (user_id, profile_id),
+    CONSTRAINT fk_users_profiles_user FOREIGN KEY (user_id) REFERENCES user_vcd (UserVcdID) ON DELETE CASCADE,
+    CONSTRAINT fk_users_profiles_profile FOREIGN KEY (profile_id) REFERENCES profiles (profile_id) ON DELETE CASCADE
+);
+
+CREATE TABLE requests_queue (
+    RequestQueueID bigint NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    contracted_services_id int NULL,
+    resource_specs text NULL,
+    request_datetime datetime NULL,
+    supply_datetime datetime NULL,
+    down_datetime datetime NULL,
+    supply_status_id int NULL,
+    error_log text NULL,
+    service_status_id int NULL,
+    identificator varchar(255) NULL,
+    name_app varchar(255) NULL,
+    status varchar(100) NULL,
+    port int NULL,
+    terms_conditions_id int NULL,
+    accept_datetime_terms datetime NULL
+);
+
+CREATE TABLE role (
+    idrole int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    idorganization int NOT NULL,
+    role_name varchar(255) NULL,
+    description varchar(255) NULL,
+    last_modified datetime NULL,
+    created_by int NULL,
+    active tinyint(1) NOT NULL
+);
+
+CREATE TABLE role_menu_access (
+    idrole int NOT NULL,
+    idmenu_component int NOT NULL,
+    can_view tinyint(1) NULL,
+    can_edit tinyint(1) NULL,
+    can_delete tinyint(1) NULL,
+    last_modified datetime NULL,
+    created_by int NULL,
+    PRIMARY KEY (idrole, idmenu_component)
+);
+
+CREATE TABLE role_service_access (
+    idrole int NOT NULL,
+    idservice int NOT NULL,
+    can_access tinyint(1) NULL,
+    last_modified datetime NULL,
+    created_by int NULL,
+    PRIMARY KEY (idrole, idservice)
+);
+
+CREATE TABLE service_connection_info (
+    ServiceConnectionInfoID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    services_id int NOT NULL,
+    component varchar(255) NOT NULL,
+    kind varchar(100) NOT NULL,
+    endpoint_strategy varchar(100) NOT NULL,
+    default_port int NULL,
+    default_user varchar(255) NULL,
+    template text NOT NULL,
+    notes text NULL,
+    sort_order int NOT NULL,
+    active tinyint(1) NOT NULL
+);
+
+CREATE TABLE service_endpoints (
+    ServiceEndpointsID bigint NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    request_queue_id bigint NOT NULL,
+    k8s_context varchar(255) NOT NULL,
+    namespace varchar(255) NOT NULL,
+    release_identificator varchar(255) NOT NULL,
+    resource_kind varchar(100) NOT NULL,
+    resource_name varchar(255) NOT NULL,
+    resource_role varchar(100) NULL,
+    service_type varchar(100) NULL,
+    external_ip varchar(45) NULL,
+    cluster_ip varchar(45) NULL,
+    hostname varchar(255) NULL,
+    ports varchar(255) NULL,
+    status_id int NULL,
+    synced_at datetime NULL,
+    created_at datetime NOT NULL,
+    updated_at datetime NULL
+);
+
+CREATE TABLE services (
+    ServicesID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(255) NOT NULL,
+    product_type_id int NOT NULL,
+    events_ids varchar(25) NOT NULL,
+    description text NOT NULL,
+    form_tmplt varchar(255) NULL,
+    active tinyint(1) NOT NULL,
+    last_update datetime NOT NULL,
+    base_price int NULL,
+    service_logo_url varchar(45) NULL,
+    visible tinyint(1) NULL
+);
+
+CREATE TABLE services_data (
+    servicesDataID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    services_id int NOT NULL,
+    api_host varchar(255) NOT NULL,
+    custom_data text NOT NULL
+);
+
+CREATE TABLE status_type (
+    id_type int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    name varchar(100) NULL
+);
+
+CREATE TABLE status_catalog (
+    StatusCatalogID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    status varchar(100) NOT NULL,
+    status_dsc varchar(255) NOT NULL,
+    id_type int NOT NULL,
+    active tinyint(1) NULL
+);
+
+CREATE TABLE terms_conditions (
+    idterms_conditions int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    terms_conditions text NOT NULL,
+    idservice int NULL,
+    bactive tinyint(1) NULL
+);
+
+CREATE TABLE user_role (
+    iduser int NOT NULL,
+    idrole int NOT NULL,
+    idorganization int NOT NULL,
+    assigned_at datetime NULL,
+    PRIMARY KEY (iduser, idrole, idorganization)
+);
+
+CREATE TABLE vdc_vcd (
+    VdcVcdID int NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    vdc_name varchar(255) NULL,
+    urn_id varchar(255) NULL,
+    subscription_id int NULL,
+    org_id int NULL,
+    bactive tinyint(1) NULL
+);
