@@ -482,3 +482,174 @@ CREATE TABLE vdc_vcd (
     org_id int NULL,
     bactive tinyint(1) NULL
 );
+
+-- Procedimientos almacenados que llama server.ServicesDAO. Un argumento NULL en un filtro es "sin filtro".
+DELIMITER $$
+
+CREATE PROCEDURE spskDy_tablefromclause(IN tab_name varchar(64), IN wcol_name varchar(64), IN w_sent varchar(255))
+BEGIN
+    SET @sql_text = CONCAT('SELECT * FROM `', REPLACE(tab_name, '`', '``'), '` WHERE `', REPLACE(wcol_name, '`', '``'), '` = ?');
+    PREPARE stmt FROM @sql_text;
+    EXECUTE stmt USING w_sent;
+    DEALLOCATE PREPARE stmt;
+END$$
+
+CREATE PROCEDURE tmp_contracted_services_id()
+BEGIN
+    SELECT t.AUTO_INCREMENT AS contracted_services_id
+    FROM information_schema.TABLES t
+    WHERE t.TABLE_SCHEMA = DATABASE() AND t.TABLE_NAME = 'contracted_services';
+END$$
+
+CREATE PROCEDURE spslGetProductType_rolesversion(IN iduser int, IN idorganization int)
+BEGIN
+    SELECT pt.* FROM product_type pt
+    WHERE pt.is_available = 1
+      AND (iduser IS NULL OR EXISTS (
+          SELECT 1 FROM services s
+          JOIN role_service_access rsa ON rsa.idservice = s.ServicesID AND rsa.can_access = 1
+          JOIN user_role ur ON ur.idrole = rsa.idrole
+          WHERE s.product_type_id = pt.id AND ur.iduser = iduser
+            AND (idorganization IS NULL OR ur.idorganization = idorganization)))
+    ORDER BY pt.id;
+END$$
+
+CREATE PROCEDURE spslGetProductType(IN idProductType int)
+BEGIN
+    SELECT pt.* FROM product_type pt
+    WHERE idProductType IS NULL OR pt.id = idProductType
+    ORDER BY pt.id;
+END$$
+
+CREATE PROCEDURE spslGetServicesByTypeId_rolesversion(IN product_type_id int, IN iduser int, IN org_id int)
+BEGIN
+    SELECT s.* FROM services s
+    WHERE s.active = 1 AND s.visible = 1
+      AND (product_type_id IS NULL OR s.product_type_id = product_type_id)
+      AND (iduser IS NULL OR EXISTS (
+          SELECT 1 FROM role_service_access rsa
+          JOIN user_role ur ON ur.idrole = rsa.idrole
+          WHERE rsa.idservice = s.ServicesID AND rsa.can_access = 1 AND ur.iduser = iduser
+            AND (org_id IS NULL OR ur.idorganization = org_id)))
+    ORDER BY s.ServicesID;
+END$$
+
+CREATE PROCEDURE spslGetPlansServicesById(IN idService int)
+BEGIN
+    SELECT p.* FROM plans p
+    WHERE p.active = 1 AND (idService IS NULL OR p.service_id = idService)
+    ORDER BY p.PlanID;
+END$$
+
+CREATE PROCEDURE spskGetVersionImagesById(IN idService int)
+BEGIN
+    SELECT ci.* FROM container_images ci
+    WHERE ci.active = 1 AND (idService IS NULL OR ci.services_id = idService)
+    ORDER BY ci.id;
+END$$
+
+CREATE PROCEDURE spslGetAllServicesContracted(IN user_id int, IN plan_id int, IN contracted_services_id int, IN vdc_vcd_id int)
+BEGIN
+    SELECT cs.*, p.name AS plan_name, s.ServicesID AS services_id, s.name AS service_name
+    FROM contracted_services cs
+    LEFT JOIN plans p ON p.PlanID = cs.plan_id
+    LEFT JOIN services s ON s.ServicesID = p.service_id
+    WHERE (user_id IS NULL OR cs.user_id = user_id)
+      AND (plan_id IS NULL OR cs.plan_id = plan_id)
+      AND (contracted_services_id IS NULL OR cs.ContractedServicesID = contracted_services_id)
+      AND (vdc_vcd_id IS NULL OR cs.vdc_vcd_id = vdc_vcd_id)
+    ORDER BY cs.ContractedServicesID;
+END$$
+
+CREATE PROCEDURE spinIntoContractedServices(IN user_id int, IN backup_scheduled_id int, IN plan_id int, IN firewall_id int, IN vdc_vcd_id int)
+BEGIN
+    INSERT INTO contracted_services (user_id, backup_schedule_id, plan_id, firewall_id, vdc_vcd_id)
+    VALUES (user_id, backup_scheduled_id, plan_id, firewall_id, vdc_vcd_id);
+    SELECT cs.* FROM contracted_services cs WHERE cs.ContractedServicesID = LAST_INSERT_ID();
+END$$
+
+CREATE PROCEDURE spinInsertIntoFirewall(IN ips text, IN is_segment tinyint(1), IN firewall_id int)
+BEGIN
+    IF firewall_id IS NULL THEN
+        INSERT INTO firewall (IPs, is_segment) VALUES (ips, is_segment);
+        SET firewall_id = LAST_INSERT_ID();
+    ELSE
+        UPDATE firewall f SET f.IPs = ips, f.is_segment = is_segment WHERE f.FirewallID = firewall_id;
+    END IF;
+    SELECT f.* FROM firewall f WHERE f.FirewallID = firewall_id;
+END$$
+
+CREATE PROCEDURE spupSetRequestQueue(IN contracted_services_id int, IN request_queue_id bigint, IN resource_specs text,
+    IN request_datetime datetime, IN supply_datetime datetime, IN down_datetime datetime, IN supply_status_id int,
+    IN service_status_id int, IN error_log text, IN identificator varchar(255), IN name_app varchar(255),
+    IN status_text varchar(100), IN port_int int, IN terms_conditions_id int, IN accept_datetime_terms datetime)
+BEGIN
+    IF request_queue_id IS NULL THEN
+        INSERT INTO requests_queue (contracted_services_id, resource_specs, request_datetime, supply_datetime, down_datetime,
+            supply_status_id, service_status_id, error_log, identificator, name_app, status, port, terms_conditions_id, accept_datetime_terms)
+        VALUES (contracted_services_id, resource_specs, request_datetime, supply_datetime, down_datetime,
+            supply_status_id, service_status_id, error_log, identificator, name_app, status_text, port_int, terms_conditions_id, accept_datetime_terms);
+        SET request_queue_id = LAST_INSERT_ID();
+    ELSE
+        UPDATE requests_queue rq SET
+            rq.contracted_services_id = COALESCE(contracted_services_id, rq.contracted_services_id),
+            rq.resource_specs = COALESCE(resource_specs, rq.resource_specs),
+            rq.request_datetime = COALESCE(request_datetime, rq.request_datetime),
+            rq.supply_datetime = COALESCE(supply_datetime, rq.supply_datetime),
+            rq.down_datetime = COALESCE(down_datetime, rq.down_datetime),
+            rq.supply_status_id = COALESCE(supply_status_id, rq.supply_status_id),
+            rq.service_status_id = COALESCE(service_status_id, rq.service_status_id),
+            rq.error_log = COALESCE(error_log, rq.error_log),
+            rq.identificator = COALESCE(identificator, rq.identificator),
+            rq.name_app = COALESCE(name_app, rq.name_app),
+            rq.status = COALESCE(status_text, rq.status),
+            rq.port = COALESCE(port_int, rq.port),
+            rq.terms_conditions_id = COALESCE(terms_conditions_id, rq.terms_conditions_id),
+            rq.accept_datetime_terms = COALESCE(accept_datetime_terms, rq.accept_datetime_terms)
+        WHERE rq.RequestQueueID = request_queue_id;
+    END IF;
+    SELECT rq.* FROM requests_queue rq WHERE rq.RequestQueueID = request_queue_id;
+END$$
+
+CREATE PROCEDURE spskGetRequestQueue(IN user_id int, IN services_id int, IN contracted_services_id int,
+    IN supply_datetime_start datetime, IN supply_datetime_end datetime, IN request_datetime_start datetime,
+    IN request_datetime_end datetime, IN service_status_id int, IN request_queue_id bigint)
+BEGIN
+    SELECT rq.*, cs.user_id, cs.plan_id, p.service_id AS services_id
+    FROM requests_queue rq
+    LEFT JOIN contracted_services cs ON cs.ContractedServicesID = rq.contracted_services_id
+    LEFT JOIN plans p ON p.PlanID = cs.plan_id
+    WHERE (user_id IS NULL OR cs.user_id = user_id)
+      AND (services_id IS NULL OR p.service_id = services_id)
+      AND (contracted_services_id IS NULL OR rq.contracted_services_id = contracted_services_id)
+      AND (supply_datetime_start IS NULL OR rq.supply_datetime >= supply_datetime_start)
+      AND (supply_datetime_end IS NULL OR rq.supply_datetime <= supply_datetime_end)
+      AND (request_datetime_start IS NULL OR rq.request_datetime >= request_datetime_start)
+      AND (request_datetime_end IS NULL OR rq.request_datetime <= request_datetime_end)
+      AND (service_status_id IS NULL OR rq.service_status_id = service_status_id)
+      AND (request_queue_id IS NULL OR rq.RequestQueueID = request_queue_id)
+    ORDER BY rq.RequestQueueID;
+END$$
+
+CREATE PROCEDURE spskGetServicesToDeploy(IN str_status varchar(100))
+BEGIN
+    SELECT rq.*, cs.user_id, cs.plan_id, cs.firewall_id, cs.vdc_vcd_id, p.name AS plan_name, p.resources AS plan_resources,
+        s.ServicesID AS services_id, s.name AS service_name
+    FROM requests_queue rq
+    JOIN contracted_services cs ON cs.ContractedServicesID = rq.contracted_services_id
+    LEFT JOIN plans p ON p.PlanID = cs.plan_id
+    LEFT JOIN services s ON s.ServicesID = p.service_id
+    WHERE str_status IS NULL OR rq.status = str_status
+    ORDER BY rq.RequestQueueID;
+END$$
+
+CREATE PROCEDURE spskGetStatusCatalog(IN status_catalog_id int, IN id_type int)
+BEGIN
+    SELECT sc.*, st.name AS type_name FROM status_catalog sc
+    LEFT JOIN status_type st ON st.id_type = sc.id_type
+    WHERE (status_catalog_id IS NULL OR sc.StatusCatalogID = status_catalog_id)
+      AND (id_type IS NULL OR sc.id_type = id_type)
+    ORDER BY sc.StatusCatalogID;
+END$$
+
+DELIMITER ;

@@ -284,6 +284,16 @@ public class ServicesDAO
         try
         {
             string value = "";
+            // The firewall row is read through the dynamic-clause procedure, and its IPs are returned.
+            MySqlParameter[] parameters = new MySqlParameter[]
+                {
+                    new MySqlParameter("@tab_name", "firewall"),
+                    new MySqlParameter("@wcol_name", "FirewallID"),
+                    new MySqlParameter("@w_sent", idFirewall)
+                };
+            DataTable dtResult = data.GetDataTableFromStoreProcedure("spskDy_tablefromclause", parameters);
+            if (dtResult.Rows.Count > 0)
+                value = dtResult.Rows[0]["IPs"].ToString();
 
             return value;
         }

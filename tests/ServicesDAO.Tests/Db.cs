@@ -21,5 +21,15 @@ public static class Db
 
     public static server.ServicesDAO Dao() => new(new servicesDAO.DataAccess(ConnectionString));
 
+    /// <summary>Saves the given rows through the context and gives back the first, its key filled in.</summary>
+    public static T Add<T>(T row, params object[] more) where T : class
+    {
+        using var context = Context();
+        context.Add(row);
+        context.AddRange(more);
+        context.SaveChanges();
+        return row;
+    }
+
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..10];
 }
