@@ -652,4 +652,243 @@ BEGIN
     ORDER BY sc.StatusCatalogID;
 END$$
 
+CREATE PROCEDURE spskGetUserVCD(IN user_name varchar(100), IN public_id int, IN user_id int, IN org_id int)
+BEGIN
+    SELECT u.UserVcdID, u.username, u.email, u.org_id, u.active, u.public_id, o.name AS org_name, o.host
+    FROM user_vcd u
+    JOIN org_vcd o ON o.OrgVcdID = u.org_id
+    WHERE (user_name IS NULL OR u.username = user_name)
+      AND (public_id IS NULL OR u.public_id = public_id)
+      AND (user_id IS NULL OR u.UserVcdID = user_id)
+      AND (org_id IS NULL OR u.org_id = org_id)
+    ORDER BY u.UserVcdID;
+END$$
+
+CREATE PROCEDURE spinSetUserVCD(IN username varchar(100), IN email varchar(255), IN org_id int)
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM org_vcd o WHERE o.OrgVcdID = org_id) THEN
+        SELECT 0 AS UserVcdID;
+    ELSE
+        INSERT INTO user_vcd (username, email, org_id) VALUES (username, email, org_id);
+        SELECT u.UserVcdID, u.username, u.email, u.org_id, u.active, u.public_id
+        FROM user_vcd u WHERE u.UserVcdID = LAST_INSERT_ID();
+    END IF;
+END$$
+
+CREATE PROCEDURE spskGetOrgVCD(IN org_name varchar(100), IN org_id int)
+BEGIN
+    SELECT o.* FROM org_vcd o
+    WHERE (org_name IS NULL OR o.name = org_name) AND (org_id IS NULL OR o.OrgVcdID = org_id)
+    ORDER BY o.OrgVcdID;
+END$$
+
+CREATE PROCEDURE spinSetOrgVCD(IN org_name varchar(100), IN vhost varchar(255), IN api_version varchar(16))
+BEGIN
+    INSERT INTO org_vcd (name, host, api_version) VALUES (org_name, vhost, api_version);
+    SELECT o.* FROM org_vcd o WHERE o.OrgVcdID = LAST_INSERT_ID();
+END$$
+
+CREATE PROCEDURE spskGetOrgVdcbyService(IN idservice int)
+BEGIN
+    SELECT DISTINCT o.OrgVcdID, o.name AS org_name, o.host, o.api_version, v.VdcVcdID, v.vdc_name, v.urn_id, v.bactive
+    FROM contracted_services cs
+    JOIN plans p ON p.PlanID = cs.plan_id
+    JOIN user_vcd u ON u.UserVcdID = cs.user_id
+    JOIN org_vcd o ON o.OrgVcdID = u.org_id
+    LEFT JOIN vdc_vcd v ON v.org_id = o.OrgVcdID
+    WHERE idservice IS NULL OR p.service_id = idservice
+    ORDER BY o.OrgVcdID, v.VdcVcdID;
+END$$
+
+CREATE PROCEDURE spinNewLicense(IN nameValue varchar(255), IN specs text, IN contracted_services_id int)
+BEGIN
+    INSERT INTO licenses (name, specs, contracted_services_id) VALUES (nameValue, specs, contracted_services_id);
+    SELECT l.* FROM licenses l WHERE l.idlicenses = LAST_INSERT_ID();
+END$$
+
+CREATE PROCEDURE spupLicenses(IN idlicenses int, IN name varchar(255), IN specs text, IN contracted_services_id int)
+BEGIN
+    UPDATE licenses l SET l.name = name, l.specs = specs, l.contracted_services_id = contracted_services_id
+    WHERE l.idlicenses = idlicenses;
+    SELECT l.* FROM licenses l WHERE l.idlicenses = idlicenses;
+END$$
+
+CREATE PROCEDURE spskGetLicenses(IN idLicense int, IN public_id int, IN org_id int, IN idService int, IN contracted_services_id int)
+BEGIN
+    SELECT l.*, cs.user_id, cs.plan_id, u.public_id, u.org_id, p.service_id AS idService
+    FROM licenses l
+    LEFT JOIN contracted_services cs ON cs.ContractedServicesID = l.contracted_services_id
+    LEFT JOIN user_vcd u ON u.UserVcdID = cs.user_id
+    LEFT JOIN plans p ON p.PlanID = cs.plan_id
+    WHERE (idLicense IS NULL OR l.idlicenses = idLicense)
+      AND (public_id IS NULL OR u.public_id = public_id)
+      AND (org_id IS NULL OR u.org_id = org_id)
+      AND (idService IS NULL OR p.service_id = idService)
+      AND (contracted_services_id IS NULL OR l.contracted_services_id = contracted_services_id)
+    ORDER BY l.idlicenses;
+END$$
+
+CREATE PROCEDURE spskGetvdc_VCD(IN vdc_id int, IN org_id int, IN urn_id varchar(255))
+BEGIN
+    SELECT v.* FROM vdc_vcd v
+    WHERE (vdc_id IS NULL OR v.VdcVcdID = vdc_id)
+      AND (org_id IS NULL OR v.org_id = org_id)
+      AND (urn_id IS NULL OR v.urn_id = urn_id)
+    ORDER BY v.VdcVcdID;
+END$$
+
+CREATE PROCEDURE spinInsertVdc_VCD(IN vdc_name varchar(255), IN urn_id varchar(255), IN subscription_id int, IN org_id int)
+BEGIN
+    INSERT INTO vdc_vcd (vdc_name, urn_id, subscription_id, org_id) VALUES (vdc_name, urn_id, subscription_id, org_id);
+    SELECT v.* FROM vdc_vcd v WHERE v.VdcVcdID = LAST_INSERT_ID();
+END$$
+
+CREATE PROCEDURE spupUpdatevdc_VCD(IN vdc_id int, IN vdc_name varchar(255), IN urn_id varchar(255), IN subscription_id int, IN org_id int, IN bactive tinyint(1))
+BEGIN
+    UPDATE vdc_vcd v SET
+        v.vdc_name = COALESCE(vdc_name, v.vdc_name),
+        v.urn_id = COALESCE(urn_id, v.urn_id),
+        v.subscription_id = COALESCE(subscription_id, v.subscription_id),
+        v.org_id = COALESCE(org_id, v.org_id),
+        v.bactive = COALESCE(bactive, v.bactive)
+    WHERE v.VdcVcdID = vdc_id;
+    SELECT v.* FROM vdc_vcd v WHERE v.VdcVcdID = vdc_id;
+END$$
+
+CREATE PROCEDURE spup_setConsumptionHistoryIdentificator(IN start_date datetime, IN end_date datetime, IN identificator varchar(255), IN pod_identificator varchar(255))
+BEGIN
+    DECLARE v_request_id bigint DEFAULT NULL;
+    DECLARE v_history_id int DEFAULT NULL;
+    SELECT rq.RequestQueueID INTO v_request_id FROM requests_queue rq
+    WHERE rq.identificator = identificator ORDER BY rq.RequestQueueID DESC LIMIT 1;
+    IF v_request_id IS NOT NULL THEN
+        IF start_date IS NOT NULL THEN
+            INSERT INTO consumption_history (start_date, end_date, requests_queue_id, pod_identificator)
+            VALUES (start_date, end_date, v_request_id, pod_identificator);
+            SET v_history_id = LAST_INSERT_ID();
+        ELSE
+            SELECT ch.ConsumptionHistoryID INTO v_history_id FROM consumption_history ch
+            WHERE ch.requests_queue_id = v_request_id AND ch.pod_identificator = pod_identificator AND ch.end_date IS NULL
+            ORDER BY ch.ConsumptionHistoryID DESC LIMIT 1;
+            UPDATE consumption_history ch SET ch.end_date = end_date WHERE ch.ConsumptionHistoryID = v_history_id;
+        END IF;
+    END IF;
+    SELECT ch.* FROM consumption_history ch WHERE ch.ConsumptionHistoryID = v_history_id;
+END$$
+
+CREATE PROCEDURE spskGetConsumptionHistory(IN consumption_history_id int, IN request_services_id bigint, IN start_date datetime, IN end_date datetime)
+BEGIN
+    SELECT ch.* FROM consumption_history ch
+    WHERE (consumption_history_id IS NULL OR ch.ConsumptionHistoryID = consumption_history_id)
+      AND (request_services_id IS NULL OR ch.requests_queue_id = request_services_id)
+      AND (start_date IS NULL OR ch.start_date >= start_date)
+      AND (end_date IS NULL OR ch.end_date <= end_date)
+    ORDER BY ch.ConsumptionHistoryID;
+END$$
+
+CREATE PROCEDURE spskGetTermsAndConditions(IN idTermsConditions int, IN idservice int)
+BEGIN
+    SELECT tc.* FROM terms_conditions tc
+    WHERE (idTermsConditions IS NULL OR tc.idterms_conditions = idTermsConditions)
+      AND (idservice IS NULL OR tc.idservice = idservice)
+    ORDER BY tc.idterms_conditions;
+END$$
+
+CREATE PROCEDURE spinupSetTermsAndConditions(IN idTermsConditions int, IN idservice int, IN terms_conditions text, IN bactive tinyint(1))
+BEGIN
+    IF idTermsConditions IS NULL THEN
+        INSERT INTO terms_conditions (terms_conditions, idservice, bactive) VALUES (terms_conditions, idservice, bactive);
+        SET idTermsConditions = LAST_INSERT_ID();
+    ELSE
+        UPDATE terms_conditions tc SET
+            tc.terms_conditions = COALESCE(terms_conditions, tc.terms_conditions),
+            tc.idservice = COALESCE(idservice, tc.idservice),
+            tc.bactive = COALESCE(bactive, tc.bactive)
+        WHERE tc.idterms_conditions = idTermsConditions;
+    END IF;
+    SELECT tc.* FROM terms_conditions tc WHERE tc.idterms_conditions = idTermsConditions;
+END$$
+
+CREATE PROCEDURE spsk_Role_GetRoleInfo(IN p_idrole int, IN p_idorganization int)
+BEGIN
+    SELECT r.* FROM role r
+    WHERE (p_idrole IS NULL OR r.idrole = p_idrole) AND (p_idorganization IS NULL OR r.idorganization = p_idorganization)
+    ORDER BY r.idrole;
+END$$
+
+CREATE PROCEDURE spInUp_Role_RoleAndAccess(IN p_idrole int, IN p_idorganization int, IN p_role_name varchar(255),
+    IN p_description varchar(255), IN p_created_by int, IN p_idmenu_component int, IN p_can_view tinyint(1),
+    IN p_can_edit tinyint(1), IN p_can_delete tinyint(1), IN p_json_services text, IN p_active tinyint(1))
+BEGIN
+    IF p_idrole IS NULL THEN
+        INSERT INTO role (idorganization, role_name, description, last_modified, created_by, active)
+        VALUES (p_idorganization, p_role_name, p_description, NOW(), p_created_by, p_active);
+        SET p_idrole = LAST_INSERT_ID();
+    ELSE
+        UPDATE role r SET
+            r.idorganization = COALESCE(p_idorganization, r.idorganization),
+            r.role_name = COALESCE(p_role_name, r.role_name),
+            r.description = COALESCE(p_description, r.description),
+            r.last_modified = NOW(),
+            r.active = p_active
+        WHERE r.idrole = p_idrole;
+    END IF;
+    IF p_idmenu_component IS NOT NULL THEN
+        INSERT INTO role_menu_access (idrole, idmenu_component, can_view, can_edit, can_delete, last_modified, created_by)
+        VALUES (p_idrole, p_idmenu_component, p_can_view, p_can_edit, p_can_delete, NOW(), p_created_by)
+        ON DUPLICATE KEY UPDATE can_view = p_can_view, can_edit = p_can_edit, can_delete = p_can_delete, last_modified = NOW();
+    END IF;
+    IF p_json_services IS NOT NULL THEN
+        DELETE FROM role_service_access WHERE idrole = p_idrole;
+        INSERT INTO role_service_access (idrole, idservice, can_access, last_modified, created_by)
+        SELECT p_idrole, js.idservice, 1, NOW(), p_created_by
+        FROM JSON_TABLE(p_json_services, '$[*]' COLUMNS (idservice int PATH '$')) js;
+    END IF;
+    SELECT p_idrole AS idrole;
+END$$
+
+CREATE PROCEDURE spInUp_Role_MenuComponent(IN pidmenu_component int, IN pcomponent_name varchar(255), IN pcomponent_path varchar(255), IN pdescription varchar(255))
+BEGIN
+    IF pidmenu_component IS NULL THEN
+        INSERT INTO menu_component (component_name, path, description) VALUES (pcomponent_name, pcomponent_path, pdescription);
+        SET pidmenu_component = LAST_INSERT_ID();
+    ELSE
+        UPDATE menu_component mc SET
+            mc.component_name = COALESCE(pcomponent_name, mc.component_name),
+            mc.path = COALESCE(pcomponent_path, mc.path),
+            mc.description = COALESCE(pdescription, mc.description)
+        WHERE mc.idmenu_component = pidmenu_component;
+    END IF;
+    SELECT pidmenu_component AS idmenu_component;
+END$$
+
+CREATE PROCEDURE spsk_Role_GetAllMenuComponents(IN idmenu_component_filter int, IN component_name_filter varchar(255))
+BEGIN
+    SELECT mc.* FROM menu_component mc
+    WHERE (idmenu_component_filter IS NULL OR mc.idmenu_component = idmenu_component_filter)
+      AND (component_name_filter IS NULL OR mc.component_name = component_name_filter)
+    ORDER BY mc.idmenu_component;
+END$$
+
+CREATE PROCEDURE spsk_Role_GetUserAccessInfo(IN p_user_id int, IN p_id_organization int, IN p_id_role int)
+BEGIN
+    SELECT ur.iduser, ur.idorganization, r.idrole, r.role_name, mc.idmenu_component, mc.component_name, mc.path,
+        rma.can_view, rma.can_edit, rma.can_delete
+    FROM user_role ur
+    JOIN role r ON r.idrole = ur.idrole
+    LEFT JOIN role_menu_access rma ON rma.idrole = r.idrole
+    LEFT JOIN menu_component mc ON mc.idmenu_component = rma.idmenu_component
+    WHERE (p_user_id IS NULL OR ur.iduser = p_user_id)
+      AND (p_id_organization IS NULL OR ur.idorganization = p_id_organization)
+      AND (p_id_role IS NULL OR ur.idrole = p_id_role)
+    ORDER BY ur.iduser, r.idrole, mc.idmenu_component;
+END$$
+
+CREATE PROCEDURE spinup_Role_setUserRol(IN p_user_id int, IN p_idrole int, IN p_idorganization int, IN p_assigned_by int)
+BEGIN
+    DELETE FROM user_role WHERE iduser = p_user_id AND idorganization = p_idorganization;
+    INSERT INTO user_role (iduser, idrole, idorganization, assigned_at) VALUES (p_user_id, p_idrole, p_idorganization, NOW());
+    SELECT p_idrole AS idrole;
+END$$
+
 DELIMITER ;

@@ -42,7 +42,7 @@ public class ServicesDAO
     private List<string> GetParametersfromSP(string nameSP)
     {
         List<string> parameters = new List<string>();
-        parameters = GetParametersfromSP(nameSP);
+        parameters = data.GetParametersFromSP(nameSP);
         return parameters;
     }
 

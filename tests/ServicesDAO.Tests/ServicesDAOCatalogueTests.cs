@@ -67,7 +67,7 @@ public class ServicesDAOCatalogueTests
     [Fact]
     public void Contracting_SavesAndListsContractedServices()
     {
-        var service = Db.Add(Service(1));
+        var service = Db.Add(Service(Random.Shared.Next(100000, int.MaxValue)));
         var plan = Db.Add(new Plan { Name = Db.Unique("plan"), ServiceId = service.ServicesID, Active = true });
         var userId = Random.Shared.Next(100000, int.MaxValue);
 
