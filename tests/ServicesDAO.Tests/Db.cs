@@ -1,3 +1,4 @@
+using System.Data;
 using Microsoft.EntityFrameworkCore;
 using ServicesDAO.Data;
 
@@ -30,6 +31,10 @@ public static class Db
         context.SaveChanges();
         return row;
     }
+
+    /// <summary>The int values of one column of a result, none for a null result.</summary>
+    public static int[] Ids(DataTable table, string column) =>
+        table?.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[column])).ToArray() ?? Array.Empty<int>();
 
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..10];
 }

@@ -8,9 +8,7 @@ public class ServicesDAOAccountTests
 {
     private readonly server.ServicesDAO dao = Db.Dao();
 
-    private static int Id(string json, string column = null) { var row = Db.Dao().JsonToDataTable(json).Rows[0]; return Convert.ToInt32(column == null ? row[0] : row[column]); }
-
-    private static int[] Ids(DataTable table, string column) => table?.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[column])).ToArray() ?? Array.Empty<int>();
+    private int Id(string json, string column = null) { var row = dao.JsonToDataTable(json).Rows[0]; return Convert.ToInt32(column == null ? row[0] : row[column]); }
 
     private int NewOrg() => Id(dao.setOrgVcd(Db.Unique("org"), "vcd.example.com", "38.0"));
 
@@ -24,8 +22,8 @@ public class ServicesDAOAccountTests
         Assert.Equal((name, org), ((string)created["username"], Convert.ToInt32(created["org_id"])));
         Assert.Equal("Couldn't find organization information", dao.setUserVcd(Db.Unique("user"), "x@example.com", int.MaxValue));
 
-        Assert.Equal(new[] { id }, Ids(dao.getUserfromUserName(name, org_id: org), "UserVcdID"));
-        Assert.Equal(new[] { id }, Ids(dao.getUserfromUserName(user_id: id, org_id: org), "UserVcdID"));
+        Assert.Equal(new[] { id }, Db.Ids(dao.getUserfromUserName(name, org_id: org), "UserVcdID"));
+        Assert.Equal(new[] { id }, Db.Ids(dao.getUserfromUserName(user_id: id, org_id: org), "UserVcdID"));
         Assert.Null(dao.getUserfromUserName(name, org_id: org + 1));
         Assert.Null(dao.getUserfromUserName(name, user_id: id + 1, org_id: org));
     }
@@ -39,8 +37,8 @@ public class ServicesDAOAccountTests
         Assert.Equal("host.example.com", created["host"]);
         Assert.Null(dao.setOrgVcd(null, "host", "1"));
 
-        Assert.Equal(new[] { org }, Ids(dao.getOrgfromName(name), "OrgVcdID"));
-        Assert.Equal(new[] { org }, Ids(dao.getOrgfromName(OrgId: org), "OrgVcdID"));
+        Assert.Equal(new[] { org }, Db.Ids(dao.getOrgfromName(name), "OrgVcdID"));
+        Assert.Equal(new[] { org }, Db.Ids(dao.getOrgfromName(OrgId: org), "OrgVcdID"));
         Assert.Null(dao.getOrgfromName(name, org + 1));
 
         var user = Id(dao.setUserVcd(Db.Unique("user"), "u@example.com", org));
@@ -67,9 +65,9 @@ public class ServicesDAOAccountTests
         Assert.Equal(("lic2", "{\"seats\":2}"), ((string)updated["name"], (string)updated["specs"]));
         Assert.Null(dao.updateLicenses(int.MaxValue, "x", "y", contracted));
 
-        Assert.Equal(new[] { licence }, Ids(dao.getLicenses(licence), "idlicenses"));
-        Assert.Equal(new[] { licence }, Ids(dao.getLicenses(org_id: org), "idlicenses"));
-        Assert.Equal(new[] { licence }, Ids(dao.getLicenses(idService: plan.ServiceId.Value, contracted_services_id: contracted), "idlicenses"));
+        Assert.Equal(new[] { licence }, Db.Ids(dao.getLicenses(licence), "idlicenses"));
+        Assert.Equal(new[] { licence }, Db.Ids(dao.getLicenses(org_id: org), "idlicenses"));
+        Assert.Equal(new[] { licence }, Db.Ids(dao.getLicenses(idService: plan.ServiceId.Value, contracted_services_id: contracted), "idlicenses"));
         Assert.Null(dao.getLicenses(licence, org_id: org + 1));
     }
 
@@ -81,9 +79,9 @@ public class ServicesDAOAccountTests
         var vdc = dao.JsonToDataTable(dao.insertfieldsvdc("vdc1", urn, 3, org)).Rows[0];
         var id = Convert.ToInt32(vdc["VdcVcdID"]);
 
-        Assert.Equal(new[] { id }, Ids(dao.getfieldsvdc(id, 0, ""), "VdcVcdID"));
-        Assert.Equal(new[] { id }, Ids(dao.getfieldsvdc(0, org, null), "VdcVcdID"));
-        Assert.Equal(new[] { id }, Ids(dao.getfieldsvdc(0, 0, urn), "VdcVcdID"));
+        Assert.Equal(new[] { id }, Db.Ids(dao.getfieldsvdc(id, 0, ""), "VdcVcdID"));
+        Assert.Equal(new[] { id }, Db.Ids(dao.getfieldsvdc(0, org, null), "VdcVcdID"));
+        Assert.Equal(new[] { id }, Db.Ids(dao.getfieldsvdc(0, 0, urn), "VdcVcdID"));
         Assert.Null(dao.getfieldsvdc(id, org + 1, ""));
 
         var updated = dao.JsonToDataTable(dao.setfieldsvdc(id, "vdc2", urn, 0, 0, false)).Rows[0];
@@ -108,8 +106,8 @@ public class ServicesDAOAccountTests
         Assert.Null(dao.setInsertConsumptionHistoryIdentificator("2026-03-01", "", Db.Unique("none"), "pod-a"));
 
         Assert.Equal(2, dao.getConsumptionHistory(0, request).Rows.Count);
-        Assert.Equal(new[] { history }, Ids(dao.getConsumptionHistory(history), "ConsumptionHistoryID"));
-        Assert.Equal(new[] { history }, Ids(dao.getConsumptionHistory(0, request, "2026-03-01 08:00:00", "2026-03-02 08:00:00"), "ConsumptionHistoryID"));
+        Assert.Equal(new[] { history }, Db.Ids(dao.getConsumptionHistory(history), "ConsumptionHistoryID"));
+        Assert.Equal(new[] { history }, Db.Ids(dao.getConsumptionHistory(0, request, "2026-03-01 08:00:00", "2026-03-02 08:00:00"), "ConsumptionHistoryID"));
         Assert.Null(dao.getConsumptionHistory(0, request, "2026-03-01 09:00:01"));
     }
 
@@ -122,8 +120,8 @@ public class ServicesDAOAccountTests
         Assert.Equal(("terms v1", service, false), ((string)updated["terms_conditions"], Convert.ToInt32(updated["idservice"]), Convert.ToBoolean(updated["bactive"])));
         Assert.Null(dao.setTermsConditions(0, "", service));
 
-        Assert.Equal(new[] { id }, Ids(dao.getTermsConditions(id), "idterms_conditions"));
-        Assert.Equal(new[] { id }, Ids(dao.getTermsConditions(0, service), "idterms_conditions"));
+        Assert.Equal(new[] { id }, Db.Ids(dao.getTermsConditions(id), "idterms_conditions"));
+        Assert.Equal(new[] { id }, Db.Ids(dao.getTermsConditions(0, service), "idterms_conditions"));
         Assert.Null(dao.getTermsConditions(id, service + 1));
     }
 
@@ -135,7 +133,7 @@ public class ServicesDAOAccountTests
         Assert.Equal(menu.ToString(), dao.setMenuComponent(menu, "", "/b"));
         var found = dao.getMenuComponent(0, name).Rows.Cast<DataRow>().Single();
         Assert.Equal((menu, "/b", "menu"), (Convert.ToInt32(found["idmenu_component"]), (string)found["path"], (string)found["description"]));
-        Assert.Equal(new[] { menu }, Ids(dao.getMenuComponent(menu), "idmenu_component"));
+        Assert.Equal(new[] { menu }, Db.Ids(dao.getMenuComponent(menu), "idmenu_component"));
         Assert.Null(dao.getMenuComponent(menu, name + "x"));
 
         var org = Random.Shared.Next(100000, int.MaxValue);
@@ -146,7 +144,7 @@ public class ServicesDAOAccountTests
         Assert.Equal(role.ToString(), dao.setRoleAccess(role, 0, "", "", user, true, false, false, $"[{services[1]}]", idmenu_component: menu));
 
         Assert.Equal(("admin", "all"), ((string)dao.getprofiles(role).Rows[0]["role_name"], (string)dao.getprofiles(role).Rows[0]["description"]));
-        Assert.Equal(new[] { role, other }, Ids(dao.getprofiles(0, org), "idrole"));
+        Assert.Equal(new[] { role, other }, Db.Ids(dao.getprofiles(0, org), "idrole"));
         Assert.Null(dao.getprofiles(role, org + 1));
 
         Assert.Equal(other.ToString(), dao.setUserRole(user, org, other, user));
@@ -155,6 +153,6 @@ public class ServicesDAOAccountTests
         Assert.Equal((role, menu, true, false), (Convert.ToInt32(access["idrole"]), Convert.ToInt32(access["idmenu_component"]), Convert.ToBoolean(access["can_view"]), Convert.ToBoolean(access["can_edit"])));
         Assert.Single(dao.getUserAccessInfo(0, org, role).Rows);
         Assert.Null(dao.getUserAccessInfo(user, org, other));
-        Assert.Equal(new[] { services[1] }, Ids(dao.JsonToDataTable(dao.getServicesCatalog(org, user, org)), "ServicesID"));
+        Assert.Equal(new[] { services[1] }, Db.Ids(dao.JsonToDataTable(dao.getServicesCatalog(org, user, org)), "ServicesID"));
     }
 }

@@ -8,8 +8,6 @@ public class ServicesDAOCatalogueTests
 {
     private readonly server.ServicesDAO dao = Db.Dao();
 
-    private static int[] Ids(DataTable table, string column) => table?.Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r[column])).ToArray() ?? Array.Empty<int>();
-
     private static Services Service(int productTypeId, bool visible = true) =>
         new() { Name = Db.Unique("svc"), ProductTypeID = productTypeId, EventsIDs = "", Description = "", Active = true, LastUpdate = DateTime.Now, Visible = visible };
 
@@ -28,28 +26,28 @@ public class ServicesDAOCatalogueTests
         Db.Add(new RoleServiceAccess { Idrole = role.Idrole, Idservice = service.ServicesID, CanAccess = true },
             new UserRole { Iduser = userId, Idrole = role.Idrole, Idorganization = 7 });
 
-        var all = Ids(dao.getProductType(), "id");
+        var all = Db.Ids(dao.getProductType(), "id");
         Assert.Contains(shared.Id, all);
         Assert.Contains(other.Id, all);
         Assert.DoesNotContain(unavailable.Id, all);
-        Assert.Equal(new[] { shared.Id }, Ids(dao.getProductType(userId), "id"));
-        Assert.Equal(new[] { shared.Id }, Ids(dao.getProductType(userId, 7), "id"));
+        Assert.Equal(new[] { shared.Id }, Db.Ids(dao.getProductType(userId), "id"));
+        Assert.Equal(new[] { shared.Id }, Db.Ids(dao.getProductType(userId, 7), "id"));
         Assert.Null(dao.getProductType(userId, 8));
 
-        Assert.Equal(new[] { unavailable.Id }, Ids(dao.getProductTypeAsDataTable(unavailable.Id), "id"));
-        Assert.Contains(unavailable.Id, Ids(dao.getProductTypeAsDataTable(), "id"));
+        Assert.Equal(new[] { unavailable.Id }, Db.Ids(dao.getProductTypeAsDataTable(unavailable.Id), "id"));
+        Assert.Contains(unavailable.Id, Db.Ids(dao.getProductTypeAsDataTable(), "id"));
         Assert.Null(dao.getProductTypeAsDataTable(int.MaxValue));
 
-        Assert.Equal(new[] { service.ServicesID }, Ids(dao.JsonToDataTable(dao.getServicesCatalog(shared.Id)), "ServicesID"));
-        Assert.Equal(new[] { service.ServicesID }, Ids(dao.JsonToDataTable(dao.getServicesCatalog(shared.Id, userId, 7)), "ServicesID"));
+        Assert.Equal(new[] { service.ServicesID }, Db.Ids(dao.JsonToDataTable(dao.getServicesCatalog(shared.Id)), "ServicesID"));
+        Assert.Equal(new[] { service.ServicesID }, Db.Ids(dao.JsonToDataTable(dao.getServicesCatalog(shared.Id, userId, 7)), "ServicesID"));
         Assert.Equal("", dao.getServicesCatalog(other.Id, userId, 7));
-        Assert.Contains(otherService.ServicesID, Ids(dao.JsonToDataTable(dao.getServicesCatalog()), "ServicesID"));
-        Assert.DoesNotContain(hidden.ServicesID, Ids(dao.JsonToDataTable(dao.getServicesCatalog()), "ServicesID"));
+        Assert.Contains(otherService.ServicesID, Db.Ids(dao.JsonToDataTable(dao.getServicesCatalog()), "ServicesID"));
+        Assert.DoesNotContain(hidden.ServicesID, Db.Ids(dao.JsonToDataTable(dao.getServicesCatalog()), "ServicesID"));
 
-        Assert.Equal(new[] { plan.PlanID }, Ids(dao.getPlansService(service.ServicesID), "PlanID"));
-        Assert.Contains(plan.PlanID, Ids(dao.getPlansService(), "PlanID"));
+        Assert.Equal(new[] { plan.PlanID }, Db.Ids(dao.getPlansService(service.ServicesID), "PlanID"));
+        Assert.Contains(plan.PlanID, Db.Ids(dao.getPlansService(), "PlanID"));
         Assert.Null(dao.getPlansService(hidden.ServicesID));
-        Assert.Equal(new[] { image.Id }, Ids(dao.getVersionImages(service.ServicesID), "id"));
+        Assert.Equal(new[] { image.Id }, Db.Ids(dao.getVersionImages(service.ServicesID), "id"));
         Assert.Null(dao.getVersionImages(hidden.ServicesID));
     }
 
@@ -81,7 +79,7 @@ public class ServicesDAOCatalogueTests
         var mine = dao.getServicesAllContracted(userId);
         Assert.Equal(2, mine.Rows.Count);
         Assert.Equal((plan.Name, service.Name), ((string)mine.Rows[0]["plan_name"], (string)mine.Rows[0]["service_name"]));
-        Assert.Equal(new[] { id }, Ids(dao.getServicesAllContracted(userId, plan.PlanID, id), "ContractedServicesID"));
+        Assert.Equal(new[] { id }, Db.Ids(dao.getServicesAllContracted(userId, plan.PlanID, id), "ContractedServicesID"));
         Assert.Single(dao.getServicesAllContracted(userId, vdc_vcd_id: 5).Rows);
         Assert.Null(dao.getServicesAllContracted(userId, vdc_vcd_id: 6));
 
