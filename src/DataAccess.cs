@@ -47,29 +47,24 @@ namespace servicesDAO
 
         private void GetStatusConnection(MySqlConnection connection)
         {
-            // The argument is replaced by a new connection built from ConnectionString, so the
-            // caller's connection is never inspected.
-            using (connection = new MySqlConnection(ConnectionString))
+            string result = string.Empty;
+            switch (connection.State)
             {
-                string result = string.Empty;
-                switch (connection.State)
-                {
-                    case ConnectionState.Open:
-                        result = "\n >>>>>>>>> Successful connection <<<<<<<<<<";
-                        Console.WriteLine(result);
-                        break;
+                case ConnectionState.Open:
+                    result = "\n >>>>>>>>> Successful connection <<<<<<<<<<";
+                    Console.WriteLine(result);
+                    break;
 
-                    case ConnectionState.Closed:
-                        result = "\n >>>>>>>>> Error! The database connection state is Closed <<<<<<<<<<";
-                        // Reaching the Closed state throws a plain Exception carrying the message
-                        // text.
-                        throw new Exception(result);
+                case ConnectionState.Closed:
+                    result = "\n >>>>>>>>> Error! The database connection state is Closed <<<<<<<<<<";
+                    // Reaching the Closed state throws a plain Exception carrying the message
+                    // text.
+                    throw new Exception(result);
 
-                    default:
-                        result = connection.State.ToString();
-                        Console.WriteLine(result);
-                        break;
-                }
+                default:
+                    result = connection.State.ToString();
+                    Console.WriteLine(result);
+                    break;
             }
         }
 
@@ -105,11 +100,11 @@ namespace servicesDAO
                     }
                     catch (MySqlException ex)
                     {
-                        // A MySqlException is written to the console and not rethrown, so the
-                        // caller sees the same result as a successful call. Other exception types
-                        // still propagate.
+                        // A MySqlException is written to the console and rethrown, so the caller
+                        // learns that the statement failed.
                         Console.WriteLine("ERROR CATCH \n");
                         Console.WriteLine(ex);
+                        throw;
                     }
                 }
             }
@@ -209,12 +204,10 @@ namespace servicesDAO
                         cmd.CommandType = CommandType.StoredProcedure;
                         if (parameters != null)
                         {
-                            // Only the name and value are copied into a new parameter. Direction,
-                            // type and size of the caller's objects are not carried over, and the
-                            // caller's array is never written back, so output values cannot be
-                            // read from it afterwards.
+                            // The caller's parameter objects are added as they are, with their
+                            // direction, so output values can be read from them afterwards.
                             foreach (MySqlParameter par in parameters)
-                                cmd.Parameters.AddWithValue(par.ParameterName, par.Value);
+                                cmd.Parameters.Add(par);
                         }
 
                         MySqlDataAdapter dataAdapter = new MySqlDataAdapter(cmd);
@@ -223,16 +216,16 @@ namespace servicesDAO
                     }
                     catch (MySqlException ex)
                     {
-                        // The message is logged and the exception is swallowed. The method then
-                        // continues to the empty-result check and returns an empty DataSet.
+                        // The message is logged and the exception is rethrown to the caller.
                         Console.WriteLine("Error al abrir la conexión: " + ex.Message);
+                        throw;
                     }
                 }
             }
             // An empty DataSet is returned both when the procedure yields no result sets and when
             // every result set has zero rows. For example, two result sets with 0 rows each come
             // back as a DataSet with Tables.Count == 0, so callers cannot rely on column schemas
-            // being present. A MySqlException also ends here with an empty DataSet.
+            // being present.
             return ((result.Tables.Count == 0) || result.Tables.Cast<DataTable>().All(t => t.Rows.Count == 0)) ? new DataSet() : result;
         }
         /// <summary>
@@ -310,11 +303,10 @@ namespace servicesDAO
                         // Add parameters if they exist
                         if (parameters != null)
                         {
-                            // Only the name and value are copied, as in
-                            // GetDataSetFromStoreProcedure. The caller's parameter objects stay
-                            // untouched after execution.
+                            // The caller's parameter objects are added as they are, as in
+                            // GetDataSetFromStoreProcedure, so output values reach the caller.
                             foreach (MySqlParameter par in parameters)
-                                cmd.Parameters.AddWithValue(par.ParameterName, par.Value);
+                                cmd.Parameters.Add(par);
                         }
                         // Create the data adapter for reading the results
                         MySqlDataAdapter dataAdapter = new MySqlDataAdapter(cmd);
@@ -325,9 +317,9 @@ namespace servicesDAO
                     }
                     catch (MySqlException ex)
                     {
-                        // The message is logged and the exception is swallowed. Execution
-                        // continues to the empty-result check below.
+                        // The message is logged and the exception is rethrown to the caller.
                         Console.WriteLine("Error al abrir la conexión: " + ex.Message);
+                        throw;
                     }
                 }
             }
@@ -335,8 +327,7 @@ namespace servicesDAO
             if (result.Tables.Count > 0 && result.Tables[0].Rows.Count > 0)
             {
                 // Only the first result set is returned. If it has no rows, the result is an empty
-                // table with no columns, even when later result sets contain data. A
-                // MySqlException caught above also ends here with an empty table.
+                // table with no columns, even when later result sets contain data.
                 return result.Tables[0];  // Returns the first table from the DataSet
             }
             else
@@ -353,8 +344,6 @@ namespace servicesDAO
         /// <param name="parameters">Un arreglo de parámetros `MySqlParameter` que se utilizarán en el procedimiento. Pueden ser nulos si el procedimiento no tiene parámetros.</param>
         public DataTable ExecuteMySqlCommandDataTable(string sSQL, MySqlParameter[] parameters)
         {
-            // If a MySqlException occurs, this table is returned empty, or partly filled if Fill
-            // stopped midway.
             var resultDataTable = new DataTable();
 
             using (var connection = new MySqlConnection(ConnectionString))
@@ -368,9 +357,8 @@ namespace servicesDAO
                 {
                     foreach (var param in parameters)
                     {
-                        // The caller's parameter objects are added directly, unlike the
-                        // AddWithValue copies in GetDataTableFromStoreProcedure. Their output
-                        // values are therefore visible to the caller after Fill.
+                        // The caller's parameter objects are added directly, so their output
+                        // values are visible to the caller after Fill.
                         command.Parameters.Add(param);
                     }
                 }
@@ -392,6 +380,7 @@ namespace servicesDAO
                     Console.WriteLine($"Mensaje: {ex.Message}");
                     Console.WriteLine($"Estado SQL: {ex.SqlState}");
                     Console.WriteLine($"StackTrace: {ex.StackTrace}");
+                    throw;
                 }
                 finally
                 {

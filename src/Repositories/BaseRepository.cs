@@ -249,9 +249,10 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
                     return (false, $"El campo de conflicto '{field}' no está presente en los datos", "error", null, null);
 
                 var filter = BuildEqualityFilter(field, value);
-                // A conflict field that is not a property of T adds no filter. If none match, the
-                // first row of the table is treated as the existing record.
-                if (filter != null) query = query.Where(filter);
+                // A conflict field that is not a property of T is an error, like a missing one.
+                if (filter == null)
+                    return (false, $"El campo de conflicto '{field}' no es una propiedad del modelo", "error", null, null);
+                query = query.Where(filter);
             }
 
             // Only the first match is updated, even if the conflict fields match several rows.
@@ -306,7 +307,7 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
         try
         {
             // Rows are loaded into memory and changed one by one, so each gets its UpdatedAt
-            // stamp. With no usable conditions, every row is updated.
+            // stamp. With no conditions, every row is updated; an invalid condition is an error.
             var entities = await BuildFilteredQuery(and, or, noTracking: false).ToListAsync();
             if (entities.Count == 0)
                 return (true, "No se encontraron registros para actualizar.", 0, null);
@@ -355,8 +356,8 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
     {
         try
         {
-            // With no usable conditions, this loads and deletes every row of the table. The rows
-            // are loaded first and removed in a single SaveChanges.
+            // With no conditions, this loads and deletes every row of the table; an invalid
+            // condition is an error. The rows are loaded first and removed in a single SaveChanges.
             var entities = await BuildFilteredQuery(and, or, noTracking: false).ToListAsync();
             if (entities.Count == 0)
                 return (true, "No se encontraron registros para eliminar.", 0, null);
@@ -387,15 +388,15 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
         // Condiciones AND
         var andList = and?.ToList();
         // AND conditions become one Where, and OR conditions become a second Where. The result is
-        // (a AND b) AND (c OR d). A null or empty list, or one whose conditions all fail to build,
-        // adds no filter, so the query matches every row.
+        // (a AND b) AND (c OR d). A null or empty list adds no filter, so the query matches every
+        // row. A condition that fails to build throws instead of being left out.
         if (andList?.Count > 0)
         {
             Expression? andExpr = null;
             foreach (var fc in andList)
             {
-                var expr = BuildFilter(fc, param);
-                if (expr == null) continue;
+                var expr = BuildFilter(fc, param)
+                    ?? throw new ArgumentException($"Condición de filtro no válida: {fc}");
                 andExpr = andExpr == null ? expr : Expression.AndAlso(andExpr, expr);
             }
             if (andExpr != null)
@@ -409,8 +410,8 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
             Expression? orExpr = null;
             foreach (var fc in orList)
             {
-                var expr = BuildFilter(fc, param);
-                if (expr == null) continue;
+                var expr = BuildFilter(fc, param)
+                    ?? throw new ArgumentException($"Condición de filtro no válida: {fc}");
                 orExpr = orExpr == null ? expr : Expression.OrElse(orExpr, expr);
             }
             if (orExpr != null)
@@ -554,8 +555,7 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
         var underlying = Nullable.GetUnderlyingType(propType) ?? propType;
 
         // Op is compared case-insensitively and accepts either word or symbol forms. An unknown
-        // operator or an unknown field returns null, and the callers skip that condition silently
-        // instead of failing the query.
+        // operator or an unknown field returns null, and the callers reject that condition.
         return fc.Op.ToLowerInvariant() switch
         {
             "eq" or "=" => Comparison(member, fc.Value, propType, underlying, Expression.Equal),
@@ -587,7 +587,7 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
         try
         {
             // Convert.ChangeType uses the current culture, so decimal and date strings are read
-            // with its separators. Any value that cannot be converted drops the condition.
+            // with its separators. Any value that cannot be converted makes the condition invalid.
             var converted = Convert.ChangeType(rawValue, underlying);
             Expression constant = propType != underlying
                 ? Expression.Convert(Expression.Constant(converted, underlying), propType)
@@ -636,7 +636,7 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
             var addMethod = listType.GetMethod("Add")!;
             // Value is a comma-separated list, and each item is trimmed and converted to the
             // column type. "1, 2,3" becomes {1,2,3}. If any item fails to convert, the whole
-            // condition is dropped.
+            // condition is invalid.
             foreach (var item in rawValue!.Split(','))
                 addMethod.Invoke(list, new object[] { Convert.ChangeType(item.Trim(), underlying) });
 
@@ -667,8 +667,7 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
                 : Expression.Constant(high, propType);
 
             // Both bounds are inclusive. "between" 10 and 20 keeps 10, 15 and 20. A missing Value2
-            // drops the condition, and a bound that fails to convert also drops the whole
-            // condition instead of reporting it.
+            // or a bound that fails to convert makes the whole condition invalid.
             return Expression.AndAlso(
                 Expression.GreaterThanOrEqual(prop, lowExpr),
                 Expression.LessThanOrEqual(prop, highExpr));
@@ -698,16 +697,14 @@ public class BaseRepository<T> : IBaseRepository<T> where T : class
     // Manejo especial de bool para el input en tipo string, por ejemplo "1"/"true" → true
     private static object? ConvertValue(object? value, Type targetType)
     {
-        // A value that cannot be converted becomes null instead of throwing. A malformed input
-        // therefore writes null (or the type's default for non-nullable properties) rather than
-        // aborting the write.
+        // A value that cannot be converted throws, so a malformed input aborts the write instead
+        // of storing null or the type's default.
         if (value == null) return null;
         var u = Nullable.GetUnderlyingType(targetType) ?? targetType;
         // For bool targets only "1" or a case-insensitive "true" gives true. Any other string,
         // such as "yes" or "0", gives false.
         if (u == typeof(bool) && value is string s)
             return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
-        try { return Convert.ChangeType(value, u); }
-        catch { return null; }
+        return Convert.ChangeType(value, u);
     }
 }

@@ -114,10 +114,10 @@ namespace ServicesDAO.Repositories
 
         /// <summary>
         /// Obtiene una lista de IDs permitidos para un recurso específico de un usuario.
-        /// Devuelve una lista vacía si el usuario tiene permiso explícito para TODOS los recursos (Acceso total).
+        /// Devuelve null si el usuario tiene permiso explícito para TODOS los recursos (Acceso total).
         /// Devuelve lista de IDs (quizás vacía si no hay permisos) en caso contrario.
         /// </summary>
-        private async Task<List<int>> GetAllowedIdsForUserAsync(int userId, string jsonProperty)
+        private async Task<List<int>?> GetAllowedIdsForUserAsync(int userId, string jsonProperty)
         {
             var permissionSets = await _context.UserProfiles
                 .AsNoTracking()
@@ -154,7 +154,7 @@ namespace ServicesDAO.Repositories
                 if (perm == null) continue;
 
                 // Only these four keys select a list. Any other string yields an empty list, which
-                // callers read as unrestricted.
+                // allows no id.
                 List<int> ids = jsonProperty switch
                 {
                     "product_type" => perm.ProductType,
@@ -165,9 +165,9 @@ namespace ServicesDAO.Repositories
                 };
 
                 // A 0 in any of the user's profile lists means every id of that kind is allowed,
-                // so the empty list is returned at once and ids gathered from other profiles are
-                // dropped. Callers treat an empty list as no filter.
-                if (ids.Contains(0)) return new List<int>();
+                // so null is returned at once and ids gathered from other profiles are dropped.
+                // Callers treat null as no filter, and an empty list as no allowed id.
+                if (ids.Contains(0)) return null;
 
                 foreach (var id in ids) allowedIds.Add(id);
             }
@@ -183,10 +183,9 @@ namespace ServicesDAO.Repositories
 
             var query = _context.ProductTypes.AsNoTracking().AsQueryable();
 
-            // An empty list comes back both for full access and for a user with no usable
-            // permissions. In both cases no id filter is added, so such a user sees every
-            // available product type.
-            if (allowedIds.Any()) query = query.Where(pt => allowedIds.Contains(pt.Id));
+            // Null comes back for full access, and no id filter is added. An empty list, for a
+            // user with no usable permissions, matches no product type.
+            if (allowedIds != null) query = query.Where(pt => allowedIds.Contains(pt.Id));
 
             return await query.Where(pt => pt.IsAvailable).ToListAsync();
         }
@@ -197,7 +196,7 @@ namespace ServicesDAO.Repositories
 
             var query = _context.Services.AsNoTracking().AsQueryable();
 
-            if (allowedIds.Any()) query = query.Where(s => allowedIds.Contains(s.ServicesID));
+            if (allowedIds != null) query = query.Where(s => allowedIds.Contains(s.ServicesID));
 
             return await query.Where(s => s.ProductTypeID == productTypeId && s.Visible == true).ToListAsync();
         }
@@ -208,7 +207,7 @@ namespace ServicesDAO.Repositories
 
             var query = _context.ContainerImages.AsNoTracking().AsQueryable();
 
-            if (allowedIds.Any()) query = query.Where(ci => allowedIds.Contains(ci.Id));
+            if (allowedIds != null) query = query.Where(ci => allowedIds.Contains(ci.Id));
 
             return await query.Where(ci => ci.ServicesId == serviceId && ci.Active == true).ToListAsync();
         }
@@ -219,7 +218,7 @@ namespace ServicesDAO.Repositories
 
             var query = _context.Plans.AsNoTracking().AsQueryable();
 
-            if (allowedIds.Any()) query = query.Where(p => allowedIds.Contains(p.PlanID));
+            if (allowedIds != null) query = query.Where(p => allowedIds.Contains(p.PlanID));
 
             return await query.Where(p => p.ServiceId == serviceId && p.Active).ToListAsync();
         }

@@ -85,8 +85,9 @@ public class BaseRepositoryTests
         Assert.Equal(new decimal?[] { 5 }, await Prices(new FilterCondition("Name", "like", "%" + tag.Substring(4) + "e")));
         Assert.Equal(new decimal?[] { 3, 4, 5 }, await Prices(new FilterCondition("Version", "isnull", null)));
         Assert.Equal(new decimal?[] { 1, 2 }, await Prices(new FilterCondition("Version", "is not null", null)));
-        // An unknown field or operator adds no condition.
-        Assert.Equal(5, (await Prices(new FilterCondition("NoSuchField", "eq", "1"), new FilterCondition("Name", "regex", "x"))).Length);
+        // An unknown field or operator, or a value that does not convert, is rejected.
+        foreach (var invalid in new[] { new FilterCondition("NoSuchField", "eq", "1"), new FilterCondition("Name", "regex", "x"), new FilterCondition("PriceFactor", "gt", "x") })
+            await Assert.ThrowsAsync<ArgumentException>(() => Prices(invalid));
 
         var or = new[] { new FilterCondition("Name", "eq", tag + "a"), new FilterCondition("Name", "eq", tag + "d") };
         Assert.Equal(2, (await plans.Search(new[] { ofService }, or)).Data.Count());
@@ -132,6 +133,15 @@ public class BaseRepositoryTests
         Assert.Equal("2", (await plans.GetById(inserted.InsertId)).Version);
         var missingField = await plans.Upsert(new Dictionary<string, object> { ["Version"] = "3" }, conflict);
         Assert.Equal((false, "error"), (missingField.Success, missingField.Type));
+        var notAProperty = await plans.Upsert(new Dictionary<string, object> { ["NoSuchField"] = tag, ["Version"] = "3" }, new[] { "NoSuchField" });
+        Assert.Equal((false, "error"), (notAProperty.Success, notAProperty.Type));
+        // A value that does not convert fails the write.
+        Assert.False((await plans.Update(inserted.InsertId, new Dictionary<string, object> { ["ServiceId"] = "x" })).Success);
+
+        // A misspelled field fails the bulk operation instead of reaching every row.
+        var misspelled = new[] { new FilterCondition("ServiceIdd", "eq", serviceId.ToString()) };
+        Assert.False((await plans.BulkUpdate(misspelled, null, new Dictionary<string, object> { ["Version"] = "4" })).Success);
+        Assert.False((await plans.BulkDelete(misspelled)).Success);
 
         var deleted = await plans.BulkDelete(ofService);
         Assert.Equal(4, deleted.RowsAffected);

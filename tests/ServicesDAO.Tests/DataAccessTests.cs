@@ -20,19 +20,14 @@ public class DataAccessTests
             new StatusCatalog { Status = "b", StatusDsc = "b" }).IdType;
 
     [Fact]
-    public void ExecuteMySqlCommand_RunsAParameterisedStatementAndWritesAFailureToTheConsole()
+    public void ExecuteMySqlCommand_RunsAParameterisedStatementAndLetsItsErrorsThrough()
     {
         var tag = Db.Unique("cmd");
         data.ExecuteMySqlCommand("INSERT INTO parameters (parameter, value) VALUES (@name, @value)",
             new[] { new MySqlParameter("@name", tag), new MySqlParameter("@value", "it's") });
         Assert.Equal("it's", Select($"SELECT value FROM parameters WHERE parameter = '{tag}'").Rows[0][0]);
 
-        var console = new StringWriter();
-        var original = Console.Out;
-        Console.SetOut(console);
-        try { data.ExecuteMySqlCommand("INSERT INTO no_such_table VALUES (1)", null); }
-        finally { Console.SetOut(original); }
-        Assert.Contains("no_such_table", console.ToString());
+        Assert.Throws<MySqlException>(() => data.ExecuteMySqlCommand("INSERT INTO no_such_table VALUES (1)", null));
     }
 
     [Fact]
@@ -53,22 +48,22 @@ public class DataAccessTests
     }
 
     [Fact]
-    public void StoreProcedureReads_FirstTableOrDataSetAndEmptyOnNoRowsOrError()
+    public void StoreProcedureReads_FirstTableOrDataSetEmptyOnNoRowsAndErrorsThrough()
     {
         var idType = NewStatusType();
         var set = data.GetDataSetFromStoreProcedure("spskGetStatusCatalog", StatusFilter(idType));
         Assert.Equal(1, Assert.Single(set.Tables.Cast<DataTable>()).Rows.Count);
         Assert.Empty(data.GetDataSetFromStoreProcedure("spskGetStatusCatalog", StatusFilter(idType + 1)).Tables);
-        Assert.Empty(data.GetDataSetFromStoreProcedure("no_such_procedure", null).Tables);
+        Assert.Throws<MySqlException>(() => data.GetDataSetFromStoreProcedure("no_such_procedure", null));
 
         var table = data.GetDataTableFromStoreProcedure("spskGetStatusCatalog", StatusFilter(idType));
         Assert.Equal("a", Assert.Single(table.Rows.Cast<DataRow>())["status"]);
         Assert.Empty(data.GetDataTableFromStoreProcedure("spskGetStatusCatalog", StatusFilter(idType + 1)).Columns);
-        Assert.Empty(data.GetDataTableFromStoreProcedure("no_such_procedure", null).Columns);
+        Assert.Throws<MySqlException>(() => data.GetDataTableFromStoreProcedure("no_such_procedure", null));
     }
 
     [Fact]
-    public void ExecuteMySqlCommandDataTable_LeavesOutputValuesInTheCallersParameters()
+    public void ProcedureReads_LeaveOutputValuesInTheCallersParameters()
     {
         data.ExecuteMySqlCommand("DROP PROCEDURE IF EXISTS test_status_count", null);
         data.ExecuteMySqlCommand(@"CREATE PROCEDURE test_status_count(IN p_id_type int, OUT p_total int)
@@ -79,7 +74,14 @@ public class DataAccessTests
         var table = data.ExecuteMySqlCommandDataTable("test_status_count", new[] { new MySqlParameter("@p_id_type", idType), total });
         Assert.Single(table.Rows);
         Assert.Equal(1, Convert.ToInt32(total.Value));
-        Assert.Empty(data.ExecuteMySqlCommandDataTable("no_such_procedure", null).Rows);
+        // The other two procedure reads hand the caller's parameters on too, direction and all.
+        foreach (var read in new Func<string, MySqlParameter[], object>[] { data.GetDataTableFromStoreProcedure, data.GetDataSetFromStoreProcedure })
+        {
+            var output = new MySqlParameter("@p_total", MySqlDbType.Int32) { Direction = ParameterDirection.Output };
+            read("test_status_count", new[] { new MySqlParameter("@p_id_type", idType), output });
+            Assert.Equal(1, Convert.ToInt32(output.Value));
+        }
+        Assert.Throws<MySqlException>(() => data.ExecuteMySqlCommandDataTable("no_such_procedure", null));
     }
 
     [Fact]

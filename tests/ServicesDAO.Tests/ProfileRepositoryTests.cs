@@ -83,6 +83,10 @@ public class ProfileRepositoryTests
         Assert.Equal(new[] { images[0].Id, images[1].Id }, (await repository.GetAllowedContainerImagesAsync(user.UserVcdID, services[0].ServicesID)).Select(i => i.Id).OrderBy(i => i));
         // The 0 in the second profile's plans allows every active plan of the service.
         Assert.Equal(new[] { plans[0].PlanID, plans[2].PlanID }, (await repository.GetAllowedPlansAsync(user.UserVcdID, services[0].ServicesID)).Select(p => p.PlanID).OrderBy(i => i));
+
+        // A user with no profile, and no active profile for the host, is allowed nothing.
+        var stranger = await NewUser(context, Db.Unique("host"));
+        Assert.Empty(await repository.GetAllowedProductTypesAsync(stranger.UserVcdID));
     }
 
     [Fact]

@@ -84,7 +84,8 @@ public class ServicesDAOCatalogueTests
         Assert.Null(dao.getServicesAllContracted(userId, vdc_vcd_id: 6));
 
         var unreachable = new server.ServicesDAO(new servicesDAO.DataAccess(Db.ConnectionString.Replace("Database=cloudservices", "Database=missing")));
-        Assert.Equal("Couldn't save service information", unreachable.setContractedServices(userId, 0, plan.PlanID));
+        // A failed call answers with the database's error, not as an empty result.
+        Assert.Contains("'missing'", unreachable.setContractedServices(userId, 0, plan.PlanID));
     }
 
     [Fact]
