@@ -144,7 +144,6 @@ namespace servicesDAO
         public List<string> GetParametersFromSP(string nameStoreProcedure)
         {
             List<string> strParameters = new List<string>();
-            var result2 = new DataSet();
             // Create the connection object using the defined conn variable
             using (MySqlConnection objConn = new MySqlConnection(ConnectionString))
             {

@@ -23,8 +23,7 @@ public class ServicesDAO
     /// </summary>
     public string DataTableToJson(DataTable dataTable)
     {
-        string jsonString = string.Empty;
-        jsonString = JsonConvert.SerializeObject(dataTable);
+        string jsonString = JsonConvert.SerializeObject(dataTable);
         return jsonString;
     }
 
@@ -41,8 +40,7 @@ public class ServicesDAO
     //list all parameters requiered of a specific StoreProcedured in the database
     private List<string> GetParametersfromSP(string nameSP)
     {
-        List<string> parameters = new List<string>();
-        parameters = data.GetParametersFromSP(nameSP);
+        List<string> parameters = data.GetParametersFromSP(nameSP);
         return parameters;
     }
 
